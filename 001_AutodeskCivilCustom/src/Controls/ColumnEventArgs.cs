@@ -1,0 +1,11 @@
+using System;
+using System.Windows.Forms;
+
+namespace Autodesk.Civil.Custom.Controls
+{
+    /// <summary>
+    /// Handlers receive the raised column data in a ColumnEventArgs; sender is whichever object
+    /// raised it.
+    /// </summary>
+    public delegate void ColumnEventHandler(Object sender, ColumnEventArgs e);
+}

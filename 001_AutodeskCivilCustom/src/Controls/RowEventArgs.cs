@@ -1,0 +1,11 @@
+using System;
+using System.Windows.Forms;
+
+namespace Autodesk.Civil.Custom.Controls
+{
+    /// <summary>
+    /// Handlers receive the raised row data in a RowEventArgs; sender is whichever object raised
+    /// it.
+    /// </summary>
+    public delegate void RowEventHandler(Object sender, RowEventArgs e);
+}
