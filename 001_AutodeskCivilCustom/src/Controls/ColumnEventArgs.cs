@@ -8,4 +8,17 @@ namespace Autodesk.Civil.Custom.Controls
     /// raised it.
     /// </summary>
     public delegate void ColumnEventHandler(Object sender, ColumnEventArgs e);
+
+    /// <summary>
+    /// Carries the column the event is raised for.
+    /// </summary>
+    public class ColumnEventArgs : EventArgs
+    {
+        public ColumnEventArgs(DataGridViewColumn column)
+        {
+            Column = column;
+        }
+
+        public DataGridViewColumn Column { get; }
+    }
 }

@@ -8,4 +8,17 @@ namespace Autodesk.Civil.Custom.Controls
     /// it.
     /// </summary>
     public delegate void RowEventHandler(Object sender, RowEventArgs e);
+
+    /// <summary>
+    /// Carries the row the event is raised for.
+    /// </summary>
+    public class RowEventArgs : EventArgs
+    {
+        public RowEventArgs(DataGridViewRow row)
+        {
+            Row = row;
+        }
+
+        public DataGridViewRow Row { get; }
+    }
 }
