@@ -4,8 +4,6 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Interop;
 using Autodesk.AutoCAD.Interop.Common;
-using Autodesk.AECC.Interop.UiLand;
-using Autodesk.AECC.Interop.Survey;
 using acdb = Autodesk.AutoCAD.DatabaseServices;
 using adsk = Autodesk.AutoCAD;
 using System;
@@ -537,6 +535,7 @@ namespace C3D_WeltatorNET
                         TreeNode tn = hitInfo.Node as TreeNode;
                         Document doc = adsk.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
                         doc.LockDocument();
+                        CheckNode(tn);
                     }
                 }
 
@@ -1055,9 +1054,9 @@ namespace C3D_WeltatorNET
 
         private void btnCollapse_Click(object sender, System.EventArgs e)
         {
-            // Collapse without arguments also folds every descendant. Expanding the root again
+            // Collapse(false) also folds every descendant. Expanding the root again
             // leaves the 14 categories listed, each of them folded.
-            treeView1.Nodes["Node0"].Collapse();
+            treeView1.Nodes["Node0"].Collapse(false);
             treeView1.Nodes["Node0"].Expand();
         }
 
@@ -1070,6 +1069,10 @@ namespace C3D_WeltatorNET
         private void btnOK_Click(object sender, System.EventArgs e)
         {
             SetLabelsVisibility(treeView1.Nodes["Node0"]);
+        }
+
+        private void btnPick_Click(object sender, System.EventArgs e)
+        {
         }
  
     }
