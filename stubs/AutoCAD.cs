@@ -58,7 +58,7 @@ namespace Autodesk.AutoCAD.Interop
 
 namespace Autodesk.AutoCAD.Interop.Common
 {
-    public enum AcRegenType { acActiveViewport, acAllViewports }
+    public enum AcRegenType { acAllViewports }
 }
 
 namespace Autodesk.AutoCAD.Geometry

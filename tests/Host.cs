@@ -55,7 +55,14 @@ namespace C3D_WeltatorNET.Tests
             }
             if (failure != null) throw failure;
             Assert.True(next == steps.Length, "the dialog closed before step " + (next + 1));
-            using (Stream stream = File.OpenRead(path)) return (Database)serializer.Deserialize(stream);
+            try
+            {
+                using (Stream stream = File.OpenRead(path)) return (Database)serializer.Deserialize(stream);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
         }
 
         public static T Find<T>(Form form, string name) where T : Control => (T)form.Controls.Find(name, true).Single();
