@@ -93,7 +93,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal ObjectId(DBObject target) { Target = target; }
     }
 
-    public class ObjectIdCollection : List<ObjectId> { }
+    public class ObjectIdCollection : List<ObjectId>
+    {
+        internal ObjectIdCollection(IEnumerable<DBObject> objects) : base(objects.Select(o => new ObjectId(o))) { }
+    }
 
     public abstract class DBObject { }
 
@@ -124,12 +127,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public List<Entity> ModelSpace = new List<Entity>();
         public TransactionManager TransactionManager => new TransactionManager();
         public ObjectId BlockTableId => new ObjectId(new BlockTable(ModelSpace));
-        internal ObjectIdCollection IdsOf<T>() where T : Entity
-        {
-            ObjectIdCollection ids = new ObjectIdCollection();
-            ids.AddRange(ModelSpace.OfType<T>().Select(e => new ObjectId(e)));
-            return ids;
-        }
+        internal ObjectIdCollection IdsOf<T>() where T : Entity => new ObjectIdCollection(ModelSpace.OfType<T>());
     }
 
     public class TransactionManager

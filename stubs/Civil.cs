@@ -49,12 +49,7 @@ namespace Autodesk.Civil.DatabaseServices
         public AlignmentEntityCollection Entities = new AlignmentEntityCollection();
         [XmlElement("Profile")] public List<Profile> Profiles = new List<Profile>();
         [XmlElement("SampleLineGroup")] public List<SampleLineGroup> SampleLineGroups = new List<SampleLineGroup>();
-        public ObjectIdCollection GetProfileIds()
-        {
-            ObjectIdCollection ids = new ObjectIdCollection();
-            ids.AddRange(Profiles.Select(p => new ObjectId(p)));
-            return ids;
-        }
+        public ObjectIdCollection GetProfileIds() => new ObjectIdCollection(Profiles);
     }
 
     public class AlignmentEntityCollection : List<AlignmentEntity>

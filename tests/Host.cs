@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil.DatabaseServices.Styles;
-using C3D_WeltatorNET;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]

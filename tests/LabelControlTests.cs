@@ -27,15 +27,18 @@ namespace C3D_WeltatorNET.Tests
             typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Find<TreeView>(form, "treeView1"), new object[] { click });
         }
 
+        static Database PointsAndSlopeHidden()
+        {
+            Database drawing = new Database();
+            Visibility(drawing.Styles.LabelStyles.PointLabelStyles).Value = false;
+            Visibility(drawing.Styles.LabelStyles.SurfaceLabelStyles.SlopeLabelStyles).Value = false;
+            return drawing;
+        }
+
         [Fact]
         public void ShowHideLabels_ClicksAndOk_WriteTheTreeToTheDrawing()
         {
-            Database drawing = new Database();
-            LabelStylesRoot styles = drawing.Styles.LabelStyles;
-            Visibility(styles.PointLabelStyles).Value = false;
-            Visibility(styles.SurfaceLabelStyles.SlopeLabelStyles).Value = false;
-
-            Database saved = Run(drawing, "ShowHideLabels", form =>
+            Database saved = Run(PointsAndSlopeHidden(), "ShowHideLabels", form =>
             {
                 Assert.Equal(UNCHECKED, Node(form, "PointsNode").StateImageIndex);
                 Assert.Equal(MIXED, Node(form, "SurfacesNode").StateImageIndex);
@@ -48,7 +51,7 @@ namespace C3D_WeltatorNET.Tests
                 Click(form, "btnOK");
             });
 
-            styles = saved.Styles.LabelStyles;
+            LabelStylesRoot styles = saved.Styles.LabelStyles;
             Assert.True(Visibility(styles.PointLabelStyles).Value);
             Assert.False(Visibility(styles.SurfaceLabelStyles.ContourLabelStyles).Value);
             Assert.True(Visibility(styles.SurfaceLabelStyles.SlopeLabelStyles).Value);
@@ -87,12 +90,7 @@ namespace C3D_WeltatorNET.Tests
         [Fact]
         public void ClickOnTheRoot_InvertsTheCategoriesOnly_LeavesAMixedOne_AndOkWritesLeavesAndSingleTypes()
         {
-            Database drawing = new Database();
-            LabelStylesRoot styles = drawing.Styles.LabelStyles;
-            Visibility(styles.PointLabelStyles).Value = false;
-            Visibility(styles.SurfaceLabelStyles.SlopeLabelStyles).Value = false;
-
-            Database saved = Run(drawing, "ShowHideLabels", form =>
+            Database saved = Run(PointsAndSlopeHidden(), "ShowHideLabels", form =>
             {
                 ClickBox(form, null);
                 Assert.Equal(CHECKED, Node(form, "PointsNode").StateImageIndex);
@@ -103,7 +101,7 @@ namespace C3D_WeltatorNET.Tests
                 Click(form, "btnOK");
             });
 
-            styles = saved.Styles.LabelStyles;
+            LabelStylesRoot styles = saved.Styles.LabelStyles;
             Assert.True(Visibility(styles.PointLabelStyles).Value);
             Assert.False(Visibility(styles.StructureLabelStyles).Value);
             Assert.True(Visibility(styles.ParcelLabelStyles.AreaLabelStyles).Value);
