@@ -37,10 +37,23 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
     public class Document
     {
+        int locks;
         internal Document(Database database) { Database = database; }
         public Database Database { get; }
-        public void LockDocument() { }
+        public DocumentLock LockDocument() { locks++; return new DocumentLock(this); }
+        public DocumentLockMode LockMode() => locks > 0 ? DocumentLockMode.Write : DocumentLockMode.NotLocked;
+        internal void Unlock() => locks--;
     }
+
+    /// <summary>Holds the document locked until it is disposed.</summary>
+    public sealed class DocumentLock : IDisposable
+    {
+        Document document;
+        internal DocumentLock(Document document) { this.document = document; }
+        public void Dispose() { document?.Unlock(); document = null; }
+    }
+
+    public enum DocumentLockMode { NotLocked, Write }
 }
 
 namespace Autodesk.AutoCAD.Interop

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
+using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil.DatabaseServices.Styles;
 using Xunit;
@@ -46,6 +47,7 @@ namespace C3D_WeltatorNET.Tests
                 Assert.Equal("Spot Elevation", Node(form, "SurfacesNode").Nodes["SpotElevationNode"].Text);
                 ClickBox(form, "PointsNode");
                 ClickBox(form, "SurfacesNode");
+                Assert.Equal(DocumentLockMode.NotLocked, Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.LockMode());
                 Assert.Equal(CHECKED, Node(form, "PointsNode").StateImageIndex);
                 Assert.Equal(MIXED, Node(form, "SurfacesNode").StateImageIndex);
                 Click(form, "btnOK");

@@ -534,8 +534,10 @@ namespace C3D_WeltatorNET
                     {
                         TreeNode tn = hitInfo.Node as TreeNode;
                         Document doc = adsk.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
-                        doc.LockDocument();
-                        CheckNode(tn);
+                        using (doc.LockDocument())
+                        {
+                            CheckNode(tn);
+                        }
                     }
                 }
 
