@@ -21,6 +21,7 @@ namespace C3D_WeltatorNET
             // after the user has finished with it.
             Application.ShowModalDialog(_SLi);
             _SLi.Update();
+            _SLi.Dispose();
         }
 
         [CommandMethod("ImportBreaklines")]
@@ -29,6 +30,7 @@ namespace C3D_WeltatorNET
             ImportBreaklines _SLi = new ImportBreaklines();
             Application.ShowModalDialog(_SLi);
             _SLi.Update();
+            _SLi.Dispose();
         }
 
         [CommandMethod("ExportCivilData")]
@@ -37,6 +39,7 @@ namespace C3D_WeltatorNET
             RD5_TP5 _SLi = new RD5_TP5();
             Application.ShowModalDialog(_SLi);
             _SLi.Update();
+            _SLi.Dispose();
 
         }
 
@@ -46,6 +49,7 @@ namespace C3D_WeltatorNET
             D22 _SLi = new D22();
             Application.ShowModalDialog(_SLi);
             _SLi.Update();
+            _SLi.Dispose();
 
         }
 
