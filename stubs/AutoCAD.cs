@@ -48,9 +48,9 @@ namespace Autodesk.AutoCAD.ApplicationServices
     /// <summary>Holds the document locked until it is disposed.</summary>
     public sealed class DocumentLock : IDisposable
     {
-        Document document;
+        readonly Document document;
         internal DocumentLock(Document document) { this.document = document; }
-        public void Dispose() { document?.Unlock(); document = null; }
+        public void Dispose() => document.Unlock();
     }
 
     public enum DocumentLockMode { NotLocked, Write }
