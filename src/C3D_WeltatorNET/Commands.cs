@@ -16,40 +16,40 @@ namespace C3D_WeltatorNET
         [CommandMethod("ShowHideLabels")]
         public static void ShowHideLabels()
         {
-            LabelControl _SLi = new LabelControl();
+            LabelControl dialog = new LabelControl();
             // ShowModalDialog blocks until the dialog closes, so the Update call below runs only
             // after the user has finished with it.
-            Application.ShowModalDialog(_SLi);
-            _SLi.Update();
-            _SLi.Dispose();
+            Application.ShowModalDialog(dialog);
+            dialog.Update();
+            dialog.Dispose();
         }
 
         [CommandMethod("ImportBreaklines")]
         public static void ImportBreaklines()
         {
-            ImportBreaklines _SLi = new ImportBreaklines();
-            Application.ShowModalDialog(_SLi);
-            _SLi.Update();
-            _SLi.Dispose();
+            ImportBreaklines dialog = new ImportBreaklines();
+            Application.ShowModalDialog(dialog);
+            dialog.Update();
+            dialog.Dispose();
         }
 
         [CommandMethod("ExportCivilData")]
         public static void ExportCivilData()
         {
-            RD5_TP5 _SLi = new RD5_TP5();
-            Application.ShowModalDialog(_SLi);
-            _SLi.Update();
-            _SLi.Dispose();
+            RD5_TP5 dialog = new RD5_TP5();
+            Application.ShowModalDialog(dialog);
+            dialog.Update();
+            dialog.Dispose();
 
         }
 
         [CommandMethod("CreateSectionsFromObjects")]
         public static void CreateSectionsFromObjects()
         {
-            D22 _SLi = new D22();
-            Application.ShowModalDialog(_SLi);
-            _SLi.Update();
-            _SLi.Dispose();
+            D22 dialog = new D22();
+            Application.ShowModalDialog(dialog);
+            dialog.Update();
+            dialog.Dispose();
 
         }
 
