@@ -451,9 +451,9 @@ namespace C3D_WeltatorNET
             // the Image that Button.Image takes. The expand and collapse buttons have no text, so
             // these images are all they show.
             System.Drawing.Icon icNew = new System.Drawing.Icon(Properties.Resources.ExpandTree,16,16);
-            btnExpand.Image = (System.Drawing.Image)icNew.ToBitmap();
+            btnExpand.Image = icNew.ToBitmap();
             icNew = new System.Drawing.Icon(Properties.Resources.CollapseTree,16,16);
-            btnCollapse.Image = (System.Drawing.Image)icNew.ToBitmap();
+            btnCollapse.Image = icNew.ToBitmap();
 
             System.Windows.Forms.TreeNode tn = treeView1.Nodes["Node0"];
  
@@ -532,11 +532,10 @@ namespace C3D_WeltatorNET
                     // Clicks on the text or on the expand glyph are ignored.
                     if (hitInfo.Location == TreeViewHitTestLocations.StateImage)
                     {
-                        TreeNode tn = hitInfo.Node as TreeNode;
                         Document doc = adsk.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
                         using (doc.LockDocument())
                         {
-                            CheckNode(tn);
+                            CheckNode(hitInfo.Node);
                         }
                     }
                 }
@@ -563,29 +562,29 @@ namespace C3D_WeltatorNET
             switch(nodeName)
             {
                 case "PointsNode":
-                    // Single-type nodes read one style collection through a cast to
-                    // LabelStylesNode and have no children, so their state is set only here.
-                    if ((bool)((LabelStylesNode)CivilApplication.ActiveDocument.Styles.LabelStyles.PointLabelStyles).DefaultLabelStyle.Label.Visibility.Value) node.StateImageIndex = STATE_CHECKED;
+                    // Single-type nodes read one style collection and have no children, so their
+                    // state is set only here.
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.PointLabelStyles.DefaultLabelStyle.Label.Visibility.Value) node.StateImageIndex = STATE_CHECKED;
                     break;
                 case "SurfacesNode":
                     // Each visible style marks its leaf checked and adds one to count. The block
                     // after the switch turns that count into the group's state.
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.SurfaceLabelStyles.ContourLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.SurfaceLabelStyles.ContourLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["ContourNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.SurfaceLabelStyles.SlopeLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.SurfaceLabelStyles.SlopeLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["SlopeNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.SurfaceLabelStyles.SpotElevationLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.SurfaceLabelStyles.SpotElevationLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["SpotElevationNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.SurfaceLabelStyles.WatershedLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.SurfaceLabelStyles.WatershedLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["WatershedNode"].StateImageIndex = STATE_CHECKED;
                         count++;
@@ -593,168 +592,168 @@ namespace C3D_WeltatorNET
                     break;
                 case "ParcelsNode":
                     count = 0;
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.ParcelLabelStyles.AreaLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.ParcelLabelStyles.AreaLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["AreaNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.ParcelLabelStyles.LineLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.ParcelLabelStyles.LineLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["LineNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.ParcelLabelStyles.CurveLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.ParcelLabelStyles.CurveLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["CurveNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
                     break;              
                 case "AlignmentsNode":
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.AlignmentLabelStyles.MinorStationLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.AlignmentLabelStyles.MinorStationLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["MinorStationNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.AlignmentLabelStyles.MajorStationLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.AlignmentLabelStyles.MajorStationLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["MajorStationNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.AlignmentLabelStyles.StationOffsetLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.AlignmentLabelStyles.StationOffsetLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["StationOffsetNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.AlignmentLabelStyles.LineLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.AlignmentLabelStyles.LineLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["LineNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.AlignmentLabelStyles.CurveLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.AlignmentLabelStyles.CurveLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["CurveNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.AlignmentLabelStyles.SpiralLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.AlignmentLabelStyles.SpiralLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["SpiralNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.AlignmentLabelStyles.TangentIntersectionLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.AlignmentLabelStyles.TangentIntersectionLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["TangentIntersectionNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.AlignmentLabelStyles.GeometryPointLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.AlignmentLabelStyles.GeometryPointLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["GeometryPointNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
                     break;             
                 case "ProfilesNode":
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.ProfileLabelStyles.MinorStationLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.ProfileLabelStyles.MinorStationLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["MinorStationNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.ProfileLabelStyles.MajorStationLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.ProfileLabelStyles.MajorStationLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["MajorStationNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.ProfileLabelStyles.GradeBreakLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.ProfileLabelStyles.GradeBreakLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["GradeBreakNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.ProfileLabelStyles.LineLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.ProfileLabelStyles.LineLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["LineNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.ProfileLabelStyles.CurveLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.ProfileLabelStyles.CurveLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["CurveNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
                     break;
                 case "ProfileViewsNode":
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.ProfileViewLabelStyles.StationElevationLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.ProfileViewLabelStyles.StationElevationLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["StationElevationNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.ProfileViewLabelStyles.DepthLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.ProfileViewLabelStyles.DepthLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["DepthNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
                     break;
                 case "SampleLinesNode":
-                    if ((bool)((LabelStylesNode)CivilApplication.ActiveDocument.Styles.LabelStyles.SampleLineLabelStyles).DefaultLabelStyle.Label.Visibility.Value) node.StateImageIndex = STATE_CHECKED;
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.SampleLineLabelStyles.DefaultLabelStyle.Label.Visibility.Value) node.StateImageIndex = STATE_CHECKED;
                     break;
                 case "SectionsNode":
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.SectionLabelStyles.MajorOffsetLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.SectionLabelStyles.MajorOffsetLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["MajorOffsetNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.SectionLabelStyles.MinorOffsetLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.SectionLabelStyles.MinorOffsetLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["MinorOffsetNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.SectionLabelStyles.GradeBreakLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.SectionLabelStyles.GradeBreakLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["GradeBreakNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.SectionLabelStyles.SegmentLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.SectionLabelStyles.SegmentLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["SegmentNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
                     break;
                 case "SectionViewsNode":
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.SectionViewLabelStyles.OffsetElevationLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.SectionViewLabelStyles.OffsetElevationLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["OffsetElevationNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.SectionViewLabelStyles.GradeLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.SectionViewLabelStyles.GradeLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["GradeNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
                     break;
                 case "PipesNode":
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.PipeLabelStyles.PlanProfileLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.PipeLabelStyles.PlanProfileLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["PlanProfileNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.PipeLabelStyles.CrossSectionLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.PipeLabelStyles.CrossSectionLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["CrossingSectionNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
                     break; 
                 case "StructuresNode":
-                    if ((bool)((LabelStylesNode)CivilApplication.ActiveDocument.Styles.LabelStyles.StructureLabelStyles).DefaultLabelStyle.Label.Visibility.Value) node.StateImageIndex = STATE_CHECKED;
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.StructureLabelStyles.DefaultLabelStyle.Label.Visibility.Value) node.StateImageIndex = STATE_CHECKED;
                     break;
                 case "IntersectionsNode":
-                    if ((bool)((LabelStylesNode)CivilApplication.ActiveDocument.Styles.LabelStyles.IntersectionLabelStyles).DefaultLabelStyle.Label.Visibility.Value) node.StateImageIndex = STATE_CHECKED;
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.IntersectionLabelStyles.DefaultLabelStyle.Label.Visibility.Value) node.StateImageIndex = STATE_CHECKED;
                     break;
                 case "ViewFramesNode":
-                    if ((bool)((LabelStylesNode)CivilApplication.ActiveDocument.Styles.LabelStyles.ViewFrameLabelStyles).DefaultLabelStyle.Label.Visibility.Value) node.StateImageIndex = STATE_CHECKED;
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.ViewFrameLabelStyles.DefaultLabelStyle.Label.Visibility.Value) node.StateImageIndex = STATE_CHECKED;
                     break;
                 case "MatchLinesNode":
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.MatchLineLabelStyles.LeftLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.MatchLineLabelStyles.LeftLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["MatchLineLeftNode"].StateImageIndex = STATE_CHECKED;
                         count++;
                     }
-                    if ((bool)CivilApplication.ActiveDocument.Styles.LabelStyles.MatchLineLabelStyles.RightLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
+                    if (CivilApplication.ActiveDocument.Styles.LabelStyles.MatchLineLabelStyles.RightLabelStyles.DefaultLabelStyle.Label.Visibility.Value)
                     {
                         node.Nodes["MatchLineRightNode"].StateImageIndex = STATE_CHECKED;
                         count++;
@@ -823,8 +822,8 @@ namespace C3D_WeltatorNET
                     // A node in the mixed state matches neither test, so the stored visibility is
                     // left as it is. The same pattern holds in every case below except the
                     // geometry point one.
-                    if (node.StateImageIndex == STATE_UNCHECKED) ((LabelStylesNode)CivilApplication.ActiveDocument.Styles.LabelStyles.PointLabelStyles).DefaultLabelStyle.Label.Visibility.Value = false;
-                    if (node.StateImageIndex == STATE_CHECKED) ((LabelStylesNode)CivilApplication.ActiveDocument.Styles.LabelStyles.PointLabelStyles).DefaultLabelStyle.Label.Visibility.Value = true;
+                    if (node.StateImageIndex == STATE_UNCHECKED) CivilApplication.ActiveDocument.Styles.LabelStyles.PointLabelStyles.DefaultLabelStyle.Label.Visibility.Value = false;
+                    if (node.StateImageIndex == STATE_CHECKED) CivilApplication.ActiveDocument.Styles.LabelStyles.PointLabelStyles.DefaultLabelStyle.Label.Visibility.Value = true;
                     break;
                 case "SurfacesNode\\ContourNode":
                     if (node.StateImageIndex == STATE_UNCHECKED) CivilApplication.ActiveDocument.Styles.LabelStyles.SurfaceLabelStyles.ContourLabelStyles.DefaultLabelStyle.Label.Visibility.Value = false;
@@ -916,8 +915,8 @@ namespace C3D_WeltatorNET
                     if (node.StateImageIndex == STATE_CHECKED) CivilApplication.ActiveDocument.Styles.LabelStyles.ProfileViewLabelStyles.DepthLabelStyles.DefaultLabelStyle.Label.Visibility.Value = true;
                     break;
                 case "Node0\\SampleLinesNode":
-                    if (node.StateImageIndex == STATE_UNCHECKED) ((LabelStylesNode)CivilApplication.ActiveDocument.Styles.LabelStyles.SampleLineLabelStyles).DefaultLabelStyle.Label.Visibility.Value = false;
-                    if (node.StateImageIndex == STATE_CHECKED) ((LabelStylesNode)CivilApplication.ActiveDocument.Styles.LabelStyles.SampleLineLabelStyles).DefaultLabelStyle.Label.Visibility.Value = true;
+                    if (node.StateImageIndex == STATE_UNCHECKED) CivilApplication.ActiveDocument.Styles.LabelStyles.SampleLineLabelStyles.DefaultLabelStyle.Label.Visibility.Value = false;
+                    if (node.StateImageIndex == STATE_CHECKED) CivilApplication.ActiveDocument.Styles.LabelStyles.SampleLineLabelStyles.DefaultLabelStyle.Label.Visibility.Value = true;
                     break;
                 case "SectionsNode\\MajorOffsetNode":
                     if (node.StateImageIndex == STATE_UNCHECKED) CivilApplication.ActiveDocument.Styles.LabelStyles.SectionLabelStyles.MajorOffsetLabelStyles.DefaultLabelStyle.Label.Visibility.Value = false;
@@ -952,16 +951,16 @@ namespace C3D_WeltatorNET
                     if (node.StateImageIndex == STATE_CHECKED) CivilApplication.ActiveDocument.Styles.LabelStyles.PipeLabelStyles.CrossSectionLabelStyles.DefaultLabelStyle.Label.Visibility.Value = true;
                     break;
                 case "Node0\\StructuresNode":
-                    if (node.StateImageIndex == STATE_UNCHECKED) ((LabelStylesNode)CivilApplication.ActiveDocument.Styles.LabelStyles.StructureLabelStyles).DefaultLabelStyle.Label.Visibility.Value = false;
-                    if (node.StateImageIndex == STATE_CHECKED) ((LabelStylesNode)CivilApplication.ActiveDocument.Styles.LabelStyles.StructureLabelStyles).DefaultLabelStyle.Label.Visibility.Value = true;
+                    if (node.StateImageIndex == STATE_UNCHECKED) CivilApplication.ActiveDocument.Styles.LabelStyles.StructureLabelStyles.DefaultLabelStyle.Label.Visibility.Value = false;
+                    if (node.StateImageIndex == STATE_CHECKED) CivilApplication.ActiveDocument.Styles.LabelStyles.StructureLabelStyles.DefaultLabelStyle.Label.Visibility.Value = true;
                     break;
                 case "Node0\\IntersectionsNode":
-                    if (node.StateImageIndex == STATE_UNCHECKED) ((LabelStylesNode)CivilApplication.ActiveDocument.Styles.LabelStyles.IntersectionLabelStyles).DefaultLabelStyle.Label.Visibility.Value = false;
-                    if (node.StateImageIndex == STATE_CHECKED) ((LabelStylesNode)CivilApplication.ActiveDocument.Styles.LabelStyles.IntersectionLabelStyles).DefaultLabelStyle.Label.Visibility.Value = true;
+                    if (node.StateImageIndex == STATE_UNCHECKED) CivilApplication.ActiveDocument.Styles.LabelStyles.IntersectionLabelStyles.DefaultLabelStyle.Label.Visibility.Value = false;
+                    if (node.StateImageIndex == STATE_CHECKED) CivilApplication.ActiveDocument.Styles.LabelStyles.IntersectionLabelStyles.DefaultLabelStyle.Label.Visibility.Value = true;
                     break;
                 case "Node0\\ViewFramesNode":
-                    if (node.StateImageIndex == STATE_UNCHECKED) ((LabelStylesNode)CivilApplication.ActiveDocument.Styles.LabelStyles.ViewFrameLabelStyles).DefaultLabelStyle.Label.Visibility.Value = false;
-                    if (node.StateImageIndex == STATE_CHECKED) ((LabelStylesNode)CivilApplication.ActiveDocument.Styles.LabelStyles.ViewFrameLabelStyles).DefaultLabelStyle.Label.Visibility.Value = true;
+                    if (node.StateImageIndex == STATE_UNCHECKED) CivilApplication.ActiveDocument.Styles.LabelStyles.ViewFrameLabelStyles.DefaultLabelStyle.Label.Visibility.Value = false;
+                    if (node.StateImageIndex == STATE_CHECKED) CivilApplication.ActiveDocument.Styles.LabelStyles.ViewFrameLabelStyles.DefaultLabelStyle.Label.Visibility.Value = true;
                     break;
                 case "MatchLinesNode\\MatchLineLeftNode":
                     if (node.StateImageIndex == STATE_UNCHECKED) CivilApplication.ActiveDocument.Styles.LabelStyles.MatchLineLabelStyles.LeftLabelStyles.DefaultLabelStyle.Label.Visibility.Value = false;
